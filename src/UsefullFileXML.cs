@@ -85,9 +85,9 @@ public class UsefullFileXML
 				string path_str = item.GetAttribute("name");
 				string count = item.GetAttribute("count");
 				int _count = 1;
-				// TryParse sets _count to 0 on failure, so a missing or bad count loads as 0, not
-				// 1.
 				bool flag = int.TryParse(count, out _count);
+				if (!flag)
+					_count = 1;
 				if (!_dictAssetLocation.ContainsKey(path_str))
 				{
 					_dictAssetLocation.Add(path_str, _count);
