@@ -17,7 +17,7 @@ namespace UnityEngine
 	/// </summary>
 	public class TextAsset : Object
 	{
-		public string text;
+		string text;
 
 		public TextAsset(string text)
 		{
