@@ -137,11 +137,12 @@ public class GreenPathXML
         {
             int totalDir = _allDicName.Count;
             // Needs RandomCreateDir to have produced at least one folder.
-            int randomIdx = UnityEngine.Random.Range(0, totalDir - 1);
+            int randomIdx = UnityEngine.Random.Range(0, totalDir);
             toPath = _allDicName[randomIdx];
         }
 
         string strExt = Path.GetExtension(fromPath);
+        string dirPath = toPath;
         // Three slashes mean the fourth level: "a/b/c/d" with ".ogg" becomes "a/b/c/d/10001.ogg",
         // while "a/b" becomes "a/b/<word>.ogg".
         if (System.Text.RegularExpressions.Regex.Matches(toPath, "/").Count >= 3)   //层次太多的不加文件名
@@ -152,6 +153,10 @@ public class GreenPathXML
         {
             toPath = toPath + "/" + getRandomWord() + strExt;
         }
+        // Words and ids start again in each session, so a path already given, such as one kept
+        // from Read, is drawn again: its move would replace another asset's file.
+        if (_dictGreenPath.ContainsValue(toPath))
+            return RandomFilePath(fromPath, dirPath);
         return toPath;
     }
 
@@ -164,21 +169,22 @@ public class GreenPathXML
         RandomCreateDir();  //创建number(20,50)个随机不同档次的文件夹
 		
 		Dictionary<string, string> typePathDic = new Dictionary<string, string>();
+		Dictionary<string, string> fromPathDic = new Dictionary<string, string>();
 		
 		int totalDir = _allDicName.Count;
-		int randomIdx = UnityEngine.Random.Range(0, totalDir - 1);
+		int randomIdx = UnityEngine.Random.Range(0, totalDir);
         // Fonts and font settings share one folder. Each listed type goes to one folder, and other
         // files each get a random folder.
         typePathDic.Add(".fontsettings", _allDicName[randomIdx]);
         typePathDic.Add(".ttf", _allDicName[randomIdx]);
 		
-		randomIdx = UnityEngine.Random.Range(0, totalDir - 1);
+		randomIdx = UnityEngine.Random.Range(0, totalDir);
         typePathDic.Add(".shader", _allDicName[randomIdx]);
 		
-		randomIdx = UnityEngine.Random.Range(0, totalDir - 1);
+		randomIdx = UnityEngine.Random.Range(0, totalDir);
         typePathDic.Add(".ogg", _allDicName[randomIdx]);
 		
-		randomIdx = UnityEngine.Random.Range(0, totalDir - 1);
+		randomIdx = UnityEngine.Random.Range(0, totalDir);
 		typePathDic.Add(".spriteatlas", _allDicName[randomIdx]);
 
 		//for not GreenPath files
@@ -193,6 +199,7 @@ public class GreenPathXML
                 string fromPath = rightPath.Substring(fromIosRootPath.Length);
 				// Keys are lowercased paths relative to the ios root.
 				fromPath = fromPath.ToLower();
+				fromPathDic[fromPath] = rightPath;
 				
 				string tempExt = System.IO.Path.GetExtension(rightPath);
                 //服务白名单，不需要绿色通道的也需要生成目录，用于现实绿色通道文件
@@ -217,7 +224,8 @@ public class GreenPathXML
         string destPath = "Assets/StreamingAssets/";
         foreach (KeyValuePair<string, string> pair in _dictGreenPath)
         {
-            MoveLuaFile(fromIosRootPath + pair.Key, destPath + pair.Value);
+            // The file is moved from its own name, which may not be in lower case.
+            MoveLuaFile(fromPathDic.ContainsKey(pair.Key) ? fromPathDic[pair.Key] : fromIosRootPath + pair.Key, destPath + pair.Value);
         }
     }
 	

@@ -114,6 +114,17 @@ public class AssetPathTests : IDisposable
 		Assert.Equal(Path.GetDirectoryName(GreenPathXML.GetGreenPath("a.ogg")), Path.GetDirectoryName(GreenPathXML.GetGreenPath("music/b.ogg")));
 		Assert.True(File.Exists(ios + "ui/main.ab.meta"));
 		Assert.True(File.Exists(ios + "ios.manifest"));
+
+		// Another session, whose words repeat: no new file takes a path already given.
+		string[] added = Enumerable.Range(0, 6).Select(i => "new" + i + ".ab").ToArray();
+		foreach (string name in added)
+			WriteFile(ios + name, name);
+		GreenPathXML.initRandomWord(Enumerable.Repeat("same", 500).ToArray());
+		GreenPathXML.MultiAllAsset();
+
+		GreenPathXML.Read();
+		foreach (string name in moved.Concat(added))
+			Assert.Equal(name, File.ReadAllText("Assets/StreamingAssets/" + GreenPathXML.GetGreenPath(name)));
 	}
 
 	[Fact]
