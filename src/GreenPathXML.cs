@@ -231,22 +231,20 @@ public class GreenPathXML
 	
 	static public void MoveLuaFile(string fromPath, string toPath)
     {
-        string path = fromPath;
-        string great_path = toPath;
         // File.Move throws when the target exists, so the target is removed first, but only when a
         // source exists to replace it.
-        if (File.Exists(path) && File.Exists(great_path))     //文件已存在时，先删除原文件再移动
+        if (File.Exists(fromPath) && File.Exists(toPath))     //文件已存在时，先删除原文件再移动
         {
-            File.Delete(great_path);
+            File.Delete(toPath);
         }
 
         // A missing source, such as an entry kept from Read, is skipped.
-        if (File.Exists(path))
+        if (File.Exists(fromPath))
         {
-            string parentDir = Path.GetDirectoryName(great_path);
+            string parentDir = Path.GetDirectoryName(toPath);
 			if( !Directory.Exists(parentDir) )
 				Directory.CreateDirectory(parentDir);
-            File.Move(path, great_path);
+            File.Move(fromPath, toPath);
         }
     }
 	
@@ -265,7 +263,7 @@ public class GreenPathXML
             {
                 var element = xmldoc.CreateElement("Asset");
                 element.SetAttribute("name", enumerator.Current.Key);
-                element.SetAttribute("value", enumerator.Current.Value.ToString());
+                element.SetAttribute("value", enumerator.Current.Value);
                 root.AppendChild(element);
             }
         }

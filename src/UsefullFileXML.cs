@@ -84,9 +84,8 @@ public class UsefullFileXML
 			{
 				string path_str = item.GetAttribute("name");
 				string count = item.GetAttribute("count");
-				int _count = 1;
-				bool flag = int.TryParse(count, out _count);
-				if (!flag)
+				int _count;
+				if (!int.TryParse(count, out _count))
 					_count = 1;
 				if (!_dictAssetLocation.ContainsKey(path_str))
 				{
