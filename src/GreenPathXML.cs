@@ -61,7 +61,7 @@ public class GreenPathXML
 
         // The int overload of Random.Range excludes the max, so these give 20 to 49 folders and 4
         // to 9 top-level names.
-        int totalFileCount = UnityEngine.Random.Range(20, 50);			//这次打包一共需要多少个文件夹
+        int totalDirCount = UnityEngine.Random.Range(20, 50);			//这次打包一共需要多少个文件夹
         int colCount = UnityEngine.Random.Range(4, 10);			//第一层一共有几个文件夹名字
         for (int colIdx = 0; colIdx < colCount; ++colIdx)
         {
@@ -71,15 +71,15 @@ public class GreenPathXML
 			_allDicName.Add(colDir);
 
 			int rowCount = UnityEngine.Random.Range(0, 10);		//第二层一共有几个文件夹名字
-            // Stops once usedIndex passes totalFileCount. Starting from 0 with a limit of 30, at
+            // Stops once usedIndex passes totalDirCount. Starting from 0 with a limit of 30, at
             // most 31 words are taken.
-            if (usedIndex > totalFileCount)
+            if (usedIndex > totalDirCount)
                 return;
             for (int rowIdx = 0; rowIdx < rowCount; ++rowIdx)
             {
                 string rowDir = proWordList[usedIndex++];
 				_allDicName.Add(colDir + "/" + rowDir);
-                if (usedIndex > totalFileCount)
+                if (usedIndex > totalDirCount)
                     return;
 
                 //40%概率生成子文件夹
@@ -90,7 +90,7 @@ public class GreenPathXML
                     {
                         string deepDir = proWordList[usedIndex++];
 						_allDicName.Add(colDir + "/" + rowDir + "/" + deepDir);
-                        if (usedIndex > totalFileCount)
+                        if (usedIndex > totalDirCount)
                             return;
 
                         //20%概率生成子文件夹
@@ -98,7 +98,7 @@ public class GreenPathXML
                         {
                             string extDir = proWordList[usedIndex++];
 							_allDicName.Add(colDir + "/" + rowDir + "/" + deepDir + "/" + extDir);
-                            if (usedIndex > totalFileCount)
+                            if (usedIndex > totalDirCount)
                                 return;
                         }
                     }
