@@ -256,16 +256,12 @@ public class GreenPathXML
         XmlDocument xmldoc = new XmlDocument();
         XmlNode root = xmldoc.CreateElement("AssetsLocation");
         xmldoc.AppendChild(root);
-        var enumerator = _dictGreenPath.GetEnumerator();
-        for (int i = 0; i < _dictGreenPath.Count; ++i)
+        foreach (KeyValuePair<string, string> pair in _dictGreenPath)
         {
-            if (enumerator.MoveNext())
-            {
-                var element = xmldoc.CreateElement("Asset");
-                element.SetAttribute("name", enumerator.Current.Key);
-                element.SetAttribute("value", enumerator.Current.Value);
-                root.AppendChild(element);
-            }
+            var element = xmldoc.CreateElement("Asset");
+            element.SetAttribute("name", pair.Key);
+            element.SetAttribute("value", pair.Value);
+            root.AppendChild(element);
         }
 
 		// UTF-8 without BOM; the file is overwritten.

@@ -130,14 +130,11 @@ public class UsefullFileXML
         XmlDocument xmldoc = new XmlDocument();
         XmlNode root = xmldoc.CreateElement("AssetsLocation");
         xmldoc.AppendChild(root);
-        var enumerator = _dictAssetLocation.GetEnumerator();
-        for (int i = 0; i < _dictAssetLocation.Count; ++i)
+        foreach (KeyValuePair<string, int> pair in _dictAssetLocation)
         {
-            if (!enumerator.MoveNext())
-                continue;
             var element = xmldoc.CreateElement("Asset");
-            element.SetAttribute("name", enumerator.Current.Key);
-            element.SetAttribute("count", enumerator.Current.Value.ToString());
+            element.SetAttribute("name", pair.Key);
+            element.SetAttribute("count", pair.Value.ToString());
             root.AppendChild(element);
         }
 
